@@ -160,8 +160,8 @@ public static class Scenes
         var archer = Make("Archer", tag: "Enemy");
         Box(archer, 10, 2, true);
         archer.AddComponent<Animator>();
-        var arrow = Make("Arrow", archer, -0.5f, 0.5f, "Arrow");
-        Box(arrow, 0.6f, 0.1f, true);
+        var arrow = Hidden(Make("Arrow", archer, -0.5f, 0.5f, "Arrow"));
+        Box(arrow, 0.6f, 0.3f, true);
         arrow.AddComponent<TrapMove>().speed = 8;
         Make("ArrowStart", archer, -0.5f, 0.5f, "ArrowStart");
         archer.AddComponent<EnemyAttack>().Arrow = arrow;

@@ -14,11 +14,8 @@ namespace UnityEngine
         public string name;
 
         public static GameObject Instantiate(GameObject original) => EngineHost.Clone(original, null);
-        public static GameObject Instantiate(GameObject original, Vector3 position, Quaternion rotation)
-        {
-            GameObject copy = EngineHost.Clone(original, go => { go.transform.position = position; go.transform.rotation = rotation; });
-            return copy;
-        }
+        public static GameObject Instantiate(GameObject original, Vector3 position, Quaternion rotation) =>
+            EngineHost.Clone(original, go => { go.transform.position = position; go.transform.rotation = rotation; });
         public static void Destroy(GameObject obj, float t = 0f)
         {
             if (t <= 0f) EngineHost.Kill(obj);
@@ -260,9 +257,6 @@ namespace UnityEngine
         public static void Load(int index)
         {
             foreach (GameObject o in objects.Where(o => o.transform.parent == null && !o.kept && !o.template).ToList()) Kill(o);
-            objects.RemoveAll(o => o.destroyed);
-            behaviours.RemoveAll(b => b.gameObject.destroyed);
-            routines.RemoveAll(r => r.owner != null && r.owner.gameObject.destroyed);
             Physics2D.contacts.Clear();
             SceneIndex = index;
             int first = behaviours.Count;
@@ -349,6 +343,8 @@ namespace UnityEngine
             foreach (Behaviour b in Tree(go).Where(b => b.gameObject.Live)) Sleep(b);
             foreach (GameObject o in Family(go).ToList()) o.destroyed = true;
             go.transform.parent?.children.Remove(go.transform);
+            objects.RemoveAll(o => o.destroyed);
+            behaviours.RemoveAll(b => b.gameObject.destroyed);
         }
 
         /// <summary>Copies an object with its children and its components' public fields; a field

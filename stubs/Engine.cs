@@ -222,7 +222,7 @@ namespace UnityEngine
             public int frame;
         }
 
-        public static IEnumerable<GameObject> Objects => objects.Where(o => !o.destroyed && !o.transform.root.gameObject.template).ToList();
+        public static IEnumerable<GameObject> Objects => objects.Where(o => !o.transform.root.gameObject.template).ToList();
 
         public static void Print(string line)
         {

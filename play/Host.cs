@@ -85,10 +85,12 @@ public static class Host
         return false;
     }
 
-    private static void Touch(float x, float y, TouchPhase phase, int frames = 1)
+    /// <summary>Holds one touch for that many frames; a lifted finger is gone after its frame.</summary>
+    public static void Touch(float x, float y, TouchPhase phase, int frames = 1)
     {
         EngineHost.SetTouches(new Touch { position = new Vector2(x, y), phase = phase });
         Frames(frames);
+        if (phase == TouchPhase.Ended) EngineHost.SetTouches();
     }
 
     private static void Swipe(float dx, float dy)
@@ -96,7 +98,6 @@ public static class Host
         Touch(500, 500, TouchPhase.Began);
         Touch(500 + dx, 500 + dy, TouchPhase.Moved);
         Touch(500 + dx, 500 + dy, TouchPhase.Ended);
-        EngineHost.SetTouches();
         Frames(1);
     }
 
@@ -108,7 +109,6 @@ public static class Host
         Touch(600 + dx, 500 + dy, TouchPhase.Moved);
         Touch(600 + dx, 500 + dy, TouchPhase.Stationary, 40);
         Touch(600 + dx, 500 + dy, TouchPhase.Ended);
-        EngineHost.SetTouches();
         Frames(1);
     }
 

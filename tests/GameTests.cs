@@ -49,17 +49,17 @@ public class GameTests
         PlayerMovement pm = World.Game();
         World.Seconds(2);
         float scale = Time.timeScale;
-        World.Touch(800, 500, TouchPhase.Began);
-        World.Touch(600, 500, TouchPhase.Moved);
+        Host.Touch(800, 500, TouchPhase.Began);
+        Host.Touch(600, 500, TouchPhase.Moved);
         Assert.Equal(0, Time.timeScale);
-        World.Touch(560, 560, TouchPhase.Moved);
+        Host.Touch(560, 560, TouchPhase.Moved);
         Assert.True(pm.AbilityGroup.activeSelf);
         Assert.Equal(new[] { 1f, 0.4f, 0.4f }, new[] { pm.AbilityTopS, pm.AbilityMiddleS, pm.AbilityBottomS }.Select(i => i.color.a));
-        World.Touch(560, 560, TouchPhase.Stationary, 25);
+        Host.Touch(560, 560, TouchPhase.Stationary, 25);
         Assert.False(pm.AbilityTop.activeSelf);
-        World.Touch(560, 560, TouchPhase.Stationary, 10);
+        Host.Touch(560, 560, TouchPhase.Stationary, 10);
         Assert.True(pm.AbilityTop.activeSelf);
-        World.Touch(560, 560, TouchPhase.Ended);
+        Host.Touch(560, 560, TouchPhase.Ended);
         Assert.Equal(scale, Time.timeScale, 2);
         Assert.False(pm.AbilityGroup.activeSelf);
         Assert.True(pm.AbilityFail.isPlaying);
@@ -147,7 +147,7 @@ public class GameTests
     public void FloorTilesRecycleAndAGapLeavesRoomThenMovesTheLevel()
     {
         PlayerMovement pm = World.Game("gap");
-        SpawnBackGround back = GameObject.FindGameObjectWithTag("BackGroundController").GetComponent<SpawnBackGround>();
+        SpawnBackGround back = World.Background;
         Assert.True(World.Until(() => back.CreatingGap, 4));
         Assert.Contains(EngineHost.Objects, o => o.name == "Tile" && o.transform.position.x > 15);
         float level = back.EnviromentControlls.transform.position.y;

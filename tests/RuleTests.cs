@@ -50,13 +50,13 @@ public class RuleTests
     public void GapIsRolledOnlyInTheFirstCheckPastFixedTimeAndNeverTwiceInARow()
     {
         World.Game();
-        SpawnBackGround back = GameObject.FindGameObjectWithTag("BackGroundController").GetComponent<SpawnBackGround>();
+        SpawnBackGround back = World.Background;
         World.Seconds(World.Control.FixedTime + 2 * World.Control.CheckInterval);
         World.Control.GapChance = 100;
         Assert.False(World.Until(() => back.CreatingGap, 5));
 
         World.Game("gap");
-        back = GameObject.FindGameObjectWithTag("BackGroundController").GetComponent<SpawnBackGround>();
+        back = World.Background;
         World.Set(World.Control, "LastTrap", GameController.TrapList.GAPDOWN);
         Assert.False(World.Until(() => back.CreatingGap, 5));
     }
@@ -66,9 +66,9 @@ public class RuleTests
     {
         PlayerMovement pm = World.Game();
         World.Seconds(0.5f);
-        World.Touch(500, 500, TouchPhase.Began);
-        World.Touch(500, 600, TouchPhase.Moved);
-        World.Touch(500, 600, TouchPhase.Ended);
+        Host.Touch(500, 500, TouchPhase.Began);
+        Host.Touch(500, 600, TouchPhase.Moved);
+        Host.Touch(500, 600, TouchPhase.Ended);
         World.Seconds(0.2f);
         Assert.Equal(0, pm.transform.position.y, 3);
         Assert.DoesNotContain(pm.JumpAudio, a => a.isPlaying);

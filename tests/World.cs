@@ -39,6 +39,7 @@ static class World
 
     public static PlayerMovement Player => GameObject.FindGameObjectWithTag("Player").GetComponent<PlayerMovement>();
     public static GameController Control => GameObject.FindGameObjectWithTag("GameController").GetComponent<GameController>();
+    public static SpawnBackGround Background => GameObject.FindGameObjectWithTag("BackGroundController").GetComponent<SpawnBackGround>();
     public static MainMenu Main => GameObject.FindGameObjectWithTag("MainMenu").GetComponent<MainMenu>();
 
     public static T Get<T>(object o, string field) =>
@@ -56,13 +57,6 @@ static class World
     }
 
     public static void Seconds(float seconds) => Until(() => false, seconds);
-
-    public static void Touch(float x, float y, TouchPhase phase, int frames = 1)
-    {
-        EngineHost.SetTouches(new Touch { position = new Vector2(x, y), phase = phase });
-        Host.Frames(frames);
-        if (phase == TouchPhase.Ended) EngineHost.SetTouches();
-    }
 
     /// <summary>Waits for the one trap left in the pools to reach the player, jumping into the
     /// swing, which a runner passes under.</summary>

@@ -17,6 +17,6 @@ public class SwordCollider : MonoBehaviour
     void Update()
     {
         gameObject.transform.position = Sword.transform.position - offset;
-        gameObject.transform.rotation = new Quaternion(Sword.transform.rotation.x, gameObject.transform.rotation.y - RotOffsetY, gameObject.transform.rotation.z, gameObject.transform.rotation.w);
+        gameObject.transform.rotation = new Quaternion(Sword.transform.rotation.x, Sword.transform.rotation.y - RotOffsetY, gameObject.transform.rotation.z, gameObject.transform.rotation.w);
     }
 }

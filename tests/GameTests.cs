@@ -321,5 +321,8 @@ public class GameTests
         Host.Frames(1);
         Vector3 now = pm.Sword.transform.position - sword.transform.position;
         Assert.Equal((gap.x, gap.y), (now.x, now.y));
+        pm.Sword.transform.rotation = new Quaternion(0f, 0.3f, 0f, 0.95f);
+        Host.Frames(2);
+        Assert.Equal(0.3f, sword.transform.rotation.y, 3);
     }
 }

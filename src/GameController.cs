@@ -93,22 +93,22 @@ public class GameController : MonoBehaviour
         // duplicates, the last child found wins; if one is missing, that field stays null.
         foreach (var b in EnemyTrapsL)
         {
-            GameObject e = null;
-            GameObject z = null;
+            GameObject arrow = null;
+            GameObject arrowStart = null;
 
             foreach (Transform tr in b.transform)
             {
                 if (tr.tag == "Arrow")
                 {
-                    e = tr.gameObject;
+                    arrow = tr.gameObject;
                 }
                 else if (tr.tag == "ArrowStart")
                 {
-                    z = tr.gameObject;
+                    arrowStart = tr.gameObject;
                 }
             }
 
-            EnemyTraps.Add(new Enemy(b, e, z));
+            EnemyTraps.Add(new Enemy(b, arrow, arrowStart));
         }
         foreach (var b in Enemy2TrapsL)
         {
